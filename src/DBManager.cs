@@ -48,6 +48,10 @@ public class DBManager : MonoBehaviour
         else if (instance != this){
             Destroy(gameObject);
         }
+        //first start, registering the player as a guest
+        if (!PlayerPrefs.HasKey("PlayerId")){
+            StartCoroutine(AddNewPlayer());
+        }
     }
 
     public IEnumerator AddNewPlayer(){

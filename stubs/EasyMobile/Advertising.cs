@@ -1,0 +1,39 @@
+// Stand-in for the ad, leaderboard, sharing and rating library, not the library: no ad network or platform is reached.
+using System;
+using UnityEngine;
+
+namespace EasyMobile
+{
+    public enum RewardedAdNetwork { None }
+
+    public enum AdLocation { Default }
+
+    public static class Advertising
+    {
+        // a test may say that no ad is ready
+        public static bool RewardedAdReady = true, InterstitialAdReady = true;
+
+        public static event Action<RewardedAdNetwork, AdLocation> RewardedAdCompleted;
+
+        public static bool IsRewardedAdReady() => RewardedAdReady;
+        public static bool IsInterstitialAdReady() => InterstitialAdReady;
+
+        public static void ShowRewardedAd()
+        {
+            Debug.Log("Rewarded ad shown");
+            Engine.Raise(RewardedAdCompleted, RewardedAdNetwork.None, AdLocation.Default);
+        }
+
+        public static void ShowInterstitialAd() => Debug.Log("Interstitial ad shown");
+    }
+
+    public static class Sharing
+    {
+        public static void ShareScreenshot(string filename, string message, string title) => Debug.Log("Shared " + filename + ": " + message + " (" + title + ")");
+    }
+
+    public static class StoreReview
+    {
+        public static void RequestRating() => Debug.Log("Rating requested");
+    }
+}
