@@ -11,7 +11,11 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null){
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length > 0) Run(words);
+            try{
+                if (words.Length > 0) Run(words);
+            }catch (Exception e){
+                Console.WriteLine((e.InnerException ?? e).Message);
+            }
         }
     }
 
@@ -38,10 +42,6 @@ public static class Program
             return;
         }
         object[] args = words.Skip(2).Select(w => int.TryParse(w, out var n) ? n : (object)w).ToArray();
-        try{
-            if (method.Invoke(component, args) is IEnumerator routine) component.StartCoroutine(routine);
-        }catch (Exception e){
-            Console.WriteLine((e.InnerException ?? e).Message);
-        }
+        if (method.Invoke(component, args) is IEnumerator routine) component.StartCoroutine(routine);
     }
 }
