@@ -97,7 +97,7 @@ public class FBManager : MonoBehaviour
                 FB.API("/me?fields=id,first_name,last_name,friends,picture", HttpMethod.GET, FetchProfileCallback);
                 
                 //getting profile picture
-                FB.API("/me/picture?type=square&hight=128&width=128", HttpMethod.GET, GetPicture);
+                FB.API("/me/picture?type=square&height=128&width=128", HttpMethod.GET, GetPicture);
                 ConnectBtn.SetActive(false);
                 InviteBtn.SetActive(true);
             }
@@ -135,7 +135,7 @@ public class FBManager : MonoBehaviour
     }
 
     public void SetFriendPic(string id, Image uiImage){
-        FB.API(id + "/picture?type=square&hight=40&width=40", HttpMethod.GET, picResult =>{
+        FB.API(id + "/picture?type=square&height=40&width=40", HttpMethod.GET, picResult =>{
             uiImage.sprite =  Sprite.Create(picResult.Texture , new Rect(0, 0, 40, 40), new Vector2());
         } );
     }

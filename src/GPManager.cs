@@ -33,6 +33,11 @@ public class GPManager : MonoBehaviour
 
     }
 
+    void OnDestroy(){
+        GameServices.UserLoginSucceeded -= OnUserLoginSucceeded;
+        GameServices.UserLoginFailed -= OnUserLoginFailed;
+    }
+
     private void OnUserLoginSucceeded()
     {
         GameManager.instance.WriteLog("1 ");
@@ -160,7 +165,9 @@ public class GPManager : MonoBehaviour
 
     private IEnumerator WaitUntilImageLoaded(IUserProfile user, int score, GameObject newLine)
     {
-        while (user.image == null)
+        //a user with no picture gets his line without it after 10 seconds
+        float start = Time.time;
+        while (user.image == null && Time.time - start < 10)
         {
             yield return null;
         }
@@ -169,7 +176,9 @@ public class GPManager : MonoBehaviour
 
     private IEnumerator WaitUntilImageLoadedLocal(ILocalUser user, int score, GameObject newLine)
     {
-        while (user.image == null)
+        //a user with no picture gets his line without it after 10 seconds
+        float start = Time.time;
+        while (user.image == null && Time.time - start < 10)
         {
             yield return null;
         }

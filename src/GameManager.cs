@@ -50,7 +50,13 @@ public class GameManager : MonoBehaviour
             PlayerPrefs.SetInt("Paid", 0);
         }
         EasyMobile.Advertising.RewardedAdCompleted += RewardedAdCompletedHandler;
+        EasyMobile.Advertising.RewardedAdSkipped += RewardedAdSkippedHandler;
 
+    }
+
+    void OnDestroy(){
+        EasyMobile.Advertising.RewardedAdCompleted -= RewardedAdCompletedHandler;
+        EasyMobile.Advertising.RewardedAdSkipped -= RewardedAdSkippedHandler;
     }
 
     public void SetHighScore(int score){
@@ -132,6 +138,12 @@ public class GameManager : MonoBehaviour
         ResetPlayer();
     }
 
+    //ad closed early: no last chance
+    private void RewardedAdSkippedHandler(EasyMobile.RewardedAdNetwork network, EasyMobile.AdLocation location)
+    {
+        ExitLastChance();
+    }
+
     private void ResetPlayer(){
         PlayerScript.gameObject.SetActive(true);
         PlayerScript.Continue();
@@ -170,6 +182,7 @@ public class GameManager : MonoBehaviour
 
     public void btnMenu(){
         isPause = false;
+        Time.timeScale = 1.1f;
         //Disable game ui, pause ui
         GameUI.SetActive(false);
         PauseMenuUI.SetActive(false);

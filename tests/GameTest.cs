@@ -29,7 +29,7 @@ public abstract class GameTest
         FB.Account = null;
         GameServices.SignInWorks = true;
         GameServices.Board.Clear();
-        Advertising.RewardedAdReady = true;
+        Advertising.RewardedAdReady = Advertising.RewardedAdWatched = true;
         Console.SetOut(output = new StringWriter());
         Scene.Build();
         game = GameManager.instance;

@@ -82,6 +82,13 @@ public class RoundTests : GameTest
     }
 
     [Fact]
+    public void ASkippedRewardedAdEndsTheRound(){
+        Advertising.RewardedAdWatched = false;
+        game.btnRewordedAD();
+        Assert.True(Shown("FinalScoreUI"));
+    }
+
+    [Fact]
     public void WithNoRewardedAdThePlayerGoesOnAtOnce(){
         Advertising.RewardedAdReady = false;
         game.PlayerScript.gameObject.SetActive(false);
@@ -158,6 +165,7 @@ public class RoundTests : GameTest
         Assert.True(Shown("MenuUI"));
         Assert.False(game.PlayerScript.enabled);
         Assert.Equal("SCORE: 0", Text("pointsUI"));
+        Assert.Equal(1.1f, Time.timeScale);
     }
 
     [Fact]

@@ -10,10 +10,10 @@ namespace EasyMobile
 
     public static class Advertising
     {
-        // a test may say that no ad is ready
-        public static bool RewardedAdReady = true, InterstitialAdReady = true;
+        // a test may say that no ad is ready, or that the player closes the rewarded ad early
+        public static bool RewardedAdReady = true, InterstitialAdReady = true, RewardedAdWatched = true;
 
-        public static event Action<RewardedAdNetwork, AdLocation> RewardedAdCompleted;
+        public static event Action<RewardedAdNetwork, AdLocation> RewardedAdCompleted, RewardedAdSkipped;
 
         public static bool IsRewardedAdReady() => RewardedAdReady;
         public static bool IsInterstitialAdReady() => InterstitialAdReady;
@@ -21,7 +21,7 @@ namespace EasyMobile
         public static void ShowRewardedAd()
         {
             Debug.Log("Rewarded ad shown");
-            Engine.Raise(RewardedAdCompleted, RewardedAdNetwork.None, AdLocation.Default);
+            Engine.Raise(RewardedAdWatched ? RewardedAdCompleted : RewardedAdSkipped, RewardedAdNetwork.None, AdLocation.Default);
         }
 
         public static void ShowInterstitialAd() => Debug.Log("Interstitial ad shown");
