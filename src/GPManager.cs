@@ -128,7 +128,6 @@ public class GPManager : MonoBehaviour
                     newLine.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, y, 0);
                     //Start loading the profile pic
                     Texture2D image = users[i].image;
-                    image = users[i].image;
                     //Set profile pic
                     StartCoroutine(WaitUntilImageLoaded(users[i], (int)scorelist[i].value, newLine));
                 }
@@ -141,7 +140,6 @@ public class GPManager : MonoBehaviour
                     }
                     //Start loading the profile pic
                     Texture2D image = GameServices.LocalUser.image;
-                    image = GameServices.LocalUser.image;
                     //Set profile pic
                     StartCoroutine(WaitUntilImageLoadedLocal(GameServices.LocalUser, PlayerPrefs.GetInt("HighScore"), newLine));
                     myRect = newLine.GetComponent<RectTransform>();
