@@ -11,12 +11,12 @@ namespace EasyMobile
     public static class Advertising
     {
         // a test may say that no ad is ready, or that the player closes the rewarded ad early
-        public static bool RewardedAdReady = true, InterstitialAdReady = true, RewardedAdWatched = true;
+        public static bool RewardedAdReady = true, RewardedAdWatched = true;
 
         public static event Action<RewardedAdNetwork, AdLocation> RewardedAdCompleted, RewardedAdSkipped;
 
         public static bool IsRewardedAdReady() => RewardedAdReady;
-        public static bool IsInterstitialAdReady() => InterstitialAdReady;
+        public static bool IsInterstitialAdReady() => true;
 
         public static void ShowRewardedAd()
         {
